@@ -25,6 +25,22 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Enums
         /// <summary>
         /// Dowolny
         /// </summary>
-        Any = 4
+        Any = 4,
+        /// <summary>
+        /// Aplikacja TPS na karcie
+        /// </summary>
+        TPS = 5,
+        /// <summary>
+        /// Główna aplikacja Sigillum Manager
+        /// </summary>
+        RootSigMan = 6,
+        /// <summary>
+        /// Certyfikat kwalifikowany
+        /// </summary>
+        Cert = 7,
+        /// <summary>
+        /// Sigillum Manager
+        /// </summary>
+        SigMan = 8
     }
 }

@@ -7,6 +7,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Enums
     {
         None = 0,
         Nxp = 1,
-        SigMan = 2
+        SigMan = 2,
+        SigCardChunghwa = 3
     }
 }

@@ -28,6 +28,15 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Enums
         NoCardInReader,
 
         [Description("Sprawdź czy oprogramowanie Sigillum Manager jest uruchomione, opcja \"Użyj mechanizmu CSP\" jest zaznaczona i Twoja karta jest poprawnie umieszczona w czytniku. W razie pytań prosimy o kontakt z infolinią.")]
-        CspError
+        CspError,
+
+        [Description("Brak uprawnień do odczytu certyfikatu. Uruchom aplikację jako administrator.")]
+        GetCertificateAdminPermissionRequired,
+
+        [Description("Brak uprawnień administratora. Uruchom aplikację jako administrator i ponów podpisywanie.")]
+        AdminPermissionRequiredTrySign,
+
+        [Description("Wystąpił błąd podczas weryfikacji podpisu.")]
+        SignatureVerificationError
     }
 }

@@ -115,7 +115,7 @@ public class ClientCardConnectorService : IClientCardConnectorService
         var decodedToken = JWTHelper.DecodeJWTToken<WriteCertRequestDto>(token);
         var middlewareType = ((EvsabexCardType)decodedToken.MiddlewareId).ToCardMiddlewareType();
 
-        if (middlewareType is CardMiddlewareType.IcMiddleware)
+        if (middlewareType is CardMiddlewareType.Nxp)
         {
             try
             {
@@ -143,7 +143,7 @@ public class ClientCardConnectorService : IClientCardConnectorService
             }
         }
 
-        if (middlewareType is CardMiddlewareType.SigManMiddleware)
+        if (middlewareType is CardMiddlewareType.SigMan)
         {
             // The SigMan path retries once on card disconnection or the slot-list buffer error.
             // The IC path never retries.
@@ -378,7 +378,7 @@ public class ClientCardConnectorService : IClientCardConnectorService
             if (!signedXml.CheckSignature(rsa))
             {
                 result.SignedValue = null;
-                result.Message = EnumHelper.GetDescription(SignStatus.SignatureIncorrectRenewSubscription);
+                result.Message = EnumHelper.GetDescription(SignStatus.PublicKeyVerificationFailure);
                 result.IsSuccess = false;
 
                 return result;

@@ -39,7 +39,7 @@ public class SigningUtility : ISigningUtility
 
             if (certificate == null)
             {
-                result.Message = EnumHelper.GetDescription(SignStatus.GetCertificateError);
+                result.Message = EnumHelper.GetDescription(SignStatus.NoCertificateInStore);
                 result.IsSuccess = false;
 
                 return result;
@@ -49,7 +49,7 @@ public class SigningUtility : ISigningUtility
             // status instead of a signing failure later.
             if (certificate.PrivateKey == null)
             {
-                result.Message = EnumHelper.GetDescription(SignStatus.CertificateWithoutPrivateKey);
+                result.Message = EnumHelper.GetDescription(SignStatus.NoPrivateKey);
                 result.IsSuccess = false;
 
                 return result;
@@ -66,13 +66,13 @@ public class SigningUtility : ISigningUtility
 
                 return result;
             }
-            result.Message = EnumHelper.GetDescription(SignStatus.GetCertificateError);
+            result.Message = EnumHelper.GetDescription(SignStatus.NoCertificateInStore);
             result.IsSuccess = false;
 
             return result;
         }
 
-        // Signing failures are turned into a SignError status, so this method returns a result
+        // Signing failures are turned into a SigningError status, so this method returns a result
         // instead of throwing.
         try
         {
@@ -80,7 +80,7 @@ public class SigningUtility : ISigningUtility
         }
         catch (Exception)
         {
-            result.Message = EnumHelper.GetDescription(SignStatus.SignError);
+            result.Message = EnumHelper.GetDescription(SignStatus.SigningError);
             result.IsSuccess = false;
 
             return result;
@@ -116,7 +116,7 @@ public class SigningUtility : ISigningUtility
     private static string SignXmlWithCertificate(string xml, X509Certificate2 certificate)
     {
         // The cast works only for keys held by a CryptoAPI RSA provider. Other key types throw
-        // here, and the caller reports that as SignError.
+        // here, and the caller reports that as SigningError.
         var privateKey = (RSACryptoServiceProvider)certificate.PrivateKey;
 
         // Create a new XML document.

@@ -7,8 +7,6 @@ using DORLARIA.EVSABEX.ClientCardConnector.Common.Exceptions;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Interfaces;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Exceptions;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Extensions;
-using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Extensions.SignatureValidation;
-using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Helpers;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.InternalInterfaces;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware.MiddlewareObjects;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11;
@@ -139,10 +137,10 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                 // RSA keys come first in the result, followed by EC keys, each tagged with its key
                 // type.
                 List<MiddlewareKeyMultiType> middlewareKeyMultiTypes = (from h in objectHandleMultiType.RsaObjectHandles
-                        select new MiddlewareKeyMultiType(this, h, slotId, KeyType.RSA)).ToList();
+                        select new MiddlewareKeyMultiType(this, h, slotId, KeyType.Rsa2048)).ToList();
                 
                 List<MiddlewareKeyMultiType> middlewareKeyMultiTypesEc = (from h in objectHandleMultiType.EcObjectHandles
-                        select new MiddlewareKeyMultiType(this, h, slotId, KeyType.EC)).ToList();
+                        select new MiddlewareKeyMultiType(this, h, slotId, KeyType.EliptictCurve)).ToList();
 
                 middlewareKeyMultiTypes.AddRange(middlewareKeyMultiTypesEc);
 
@@ -236,7 +234,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
 
             // Key types other than RSA and EC fall through both branches and write nothing,
             // without an error.
-            if (matchingKey.MiddlewareKeyType == KeyType.RSA)
+            if (matchingKey.MiddlewareKeyType == KeyType.Rsa2048)
             {
                 attributes = objectTemplates.CertificateWithCkaSerialNumber(certificate, label, matchingKey.KeyInfo.Id);
 
@@ -261,7 +259,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                     session.CreateObject(attributes);
                 }
             }
-            else if (matchingKey.MiddlewareKeyType == KeyType.EC)
+            else if (matchingKey.MiddlewareKeyType == KeyType.EliptictCurve)
             {
                 attributes = objectTemplates.CertificateWithCkaSerialNumber(certificate, label, matchingKey.KeyInfoElipticCurve.Id);
 

@@ -1,5 +1,4 @@
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Exceptions;
-using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Helpers;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.InternalInterfaces;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware.MiddlewareObjects;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.WinSCard;
@@ -99,7 +98,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
         private IntPtr EstablishContext()
         {
             IntPtr intPtr = default;
-            _winSCard.SCardEstablishContext(0, 0, 0, ref intPtr);
+            _winSCard.SCardEstablishContext(0, IntPtr.Zero, IntPtr.Zero, ref intPtr);
             return intPtr;
         }
 

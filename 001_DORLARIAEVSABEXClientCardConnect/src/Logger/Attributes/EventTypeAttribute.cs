@@ -29,29 +29,29 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Attributes
         /// <summary>
         /// Initializes a new instance of the <see cref="EventTypeAttribute"/> class.
         /// </summary>
-        /// <param name="description">
+        /// <param name="name">
         /// The description.
         /// </param>
         /// <param name="status">
         /// The status.
         /// </param>
-        /// <param name="logPriority">
+        /// <param name="priority">
         /// The log priority.
         /// </param>
-        /// <param name="userType">
+        /// <param name="type">
         /// The user Type.
         /// </param>
         public EventTypeAttribute(
-            string description,
+            string name,
             ResultStatusType status,
-            LogPriorityType logPriority,
-            UserType userType = Enums.UserType.System)
+            LogPriorityType priority,
+            UserType type = Enums.UserType.System)
         {
             // The enum arguments are stored raw and resolved to their Description text when read.
-            Description = description;
+            Description = name;
             _status = status;
-            _logPriority = logPriority;
-            _userType = userType;
+            _logPriority = priority;
+            _userType = type;
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Helpers
         /// <returns>
         /// The <see cref="string"/>.
         /// </returns>
-        public static string GetLogProperties(object[] args)
+        public static string GetLogProperties(params object[] args)
         {
             // A null array gives an empty string; a null item gives an empty slot, so positions
             // stay aligned.

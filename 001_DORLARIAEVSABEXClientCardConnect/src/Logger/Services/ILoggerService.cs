@@ -15,7 +15,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Services
         /// <param name="methodName">Method name</param>
         /// <param name="exception">Exception</param>
         /// <param name="parameters">Required access method parameters</param>
-        void Error(string className, string methodName, Exception exception, object[] parameters = null);
+        void Error(string className, string methodName, Exception exception, params object[] parameters);
 
         /// <summary>
         /// Technical exception log - Error

@@ -18,7 +18,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Services
             _logger = logger;
         }
 
-        public void Error(string className, string methodName, Exception exception, object[] parameters = null)
+        public void Error(string className, string methodName, Exception exception, params object[] parameters)
         {
             // The exception is logged with its full ToString, so the stack trace and inner
             // exceptions are included.

@@ -1,5 +1,4 @@
 using System;
-using System.Deployment.Internal.CodeSigning;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
@@ -60,10 +59,8 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner.Xades
         /// </summary>
         public static XmlDocument SignXmlFileEnveloped(XmlDocument xmlDoc, X509Certificate2 x509, string referenceElement)
         {
-            // Registers RSA-SHA256 so SignedXml can map the signature method URI. Registration
-            // runs on every call.
-            CryptoConfig.AddAlgorithm(typeof(RSAPKCS1SHA256SignatureDescription), "http://www.w3.org/2001/04/xmldsig-more#rsa-sha256");
-
+            // CryptoConfig already maps the RSA-SHA256 signature method URI, so SignedXml needs no
+            // registration here.
             X509IssuerSerial issuerSerial = new X509IssuerSerial();
 
             string docID = @"DocID_" + Guid.NewGuid();

@@ -50,14 +50,14 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware.MiddlewareO
             List<MiddlewareKeyMultiType> templst = _pkcs11Middleware.GetKeysElipticCurve(_id);
             foreach (var key in templst)
             {
-                if(key.MiddlewareKeyType == KeyType.RSA)
+                if(key.MiddlewareKeyType == KeyType.Rsa2048)
                 {
                     if (key.KeyInfo.GetDerEncoded().SequenceEqual(publicKey))
                     {
                         return key;                        
                     }
                 }
-                else if(key.MiddlewareKeyType == KeyType.EC)
+                else if(key.MiddlewareKeyType == KeyType.EliptictCurve)
                 {
                     string toks8 = ByteArrayToString(key.KeyInfoElipticCurve.EcPoint);
                     // The second byte of the point, as two hex characters.

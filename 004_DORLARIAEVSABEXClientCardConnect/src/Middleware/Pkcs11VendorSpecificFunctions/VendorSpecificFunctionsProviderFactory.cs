@@ -14,17 +14,17 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware.Pkcs11Vendo
         {
             switch (middlewareType)
             {
-                case CardMiddlewareType.GemaltoPKCS11:
+                case CardMiddlewareType.Nxp:
                 {
                     return new NxpSpecificFunctionsProvider();
                 }
-                case CardMiddlewareType.MmxPKCS11:
+                case CardMiddlewareType.SigMan:
                 {
                     return new SigManSpecificFunctionsProvider();
                 }
                 default:
                 {
-                    // Any middleware type other than Gemalto or Mmx is rejected here, so a new
+                    // Any middleware type other than Nxp or SigMan is rejected here, so a new
                     // type needs its own case.
                     throw new ArgumentOutOfRangeException(nameof(middlewareType), middlewareType, null);
                 }
