@@ -44,9 +44,22 @@ namespace Autofac.Integration.WebApi
     {
         public static void RegisterApiControllers(this ContainerBuilder builder, params Assembly[] controllerAssemblies)
         {
-            builder.RegisterAssemblyTypes(controllerAssemblies)
-                .Where(t => typeof(IHttpController).IsAssignableFrom(t) && t.Name.EndsWith("Controller", StringComparison.Ordinal))
-                .InstancePerLifetimeScope();
+            var controllers = controllerAssemblies.SelectMany(LoadableTypes)
+                .Where(t => typeof(IHttpController).IsAssignableFrom(t) && t.Name.EndsWith("Controller", StringComparison.Ordinal));
+            builder.RegisterTypes(controllers.ToArray()).InstancePerLifetimeScope();
+        }
+
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                // Types whose base assembly is missing (the WPF windows under Mono) are left out.
+                return e.Types.Where(t => t != null);
+            }
         }
     }
 }
