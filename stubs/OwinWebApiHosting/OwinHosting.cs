@@ -1,17 +1,20 @@
 // Stand-in for OWIN self-hosting (Owin, Microsoft.Owin.Hosting, Microsoft.Owin.Host.HttpListener,
 // Microsoft.AspNet.WebApi.Owin, Autofac.Owin), which are not served: WebApp.Start runs the startup
 // class, serves its URL with System.Net.HttpListener and passes each request through Web API's own
-// HttpServer built from the configuration given to UseWebApi.
+// HttpServer built from the configuration given to UseWebApi. Under Mono it also writes certificates
+// in JSON as .NET Framework does (see CertificateRawDataConverter).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Http;
 using Autofac;
+using Newtonsoft.Json;
 
 namespace Owin
 {
@@ -63,6 +66,30 @@ namespace Microsoft.Owin.Hosting
             public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
         }
 
+        /// <summary>
+        /// Mono's X509Certificate refuses ISerializable.GetObjectData, which Json.NET calls: this
+        /// writes what .NET Framework's GetObjectData gives, the certificate's RawData.
+        /// </summary>
+        private sealed class CertificateRawDataConverter : JsonConverter
+        {
+            public override bool CanRead => false;
+
+            public override bool CanConvert(Type objectType) => typeof(X509Certificate).IsAssignableFrom(objectType);
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteStartObject();
+                writer.WritePropertyName("RawData");
+                writer.WriteValue(((X509Certificate)value).GetRawCertData());
+                writer.WriteEndObject();
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
+        }
+
         private sealed class ListenerHost : IDisposable
         {
             private readonly HttpListener _listener = new HttpListener();
@@ -73,7 +100,13 @@ namespace Microsoft.Owin.Hosting
             public ListenerHost(string url, IAppBuilder app)
             {
                 _disposables = (List<IDisposable>)app.Properties[AutofacAppBuilderExtensions.DisposablesKey];
-                _server = new HttpServer((HttpConfiguration)app.Properties[WebApiAppBuilderExtensions.ConfigurationKey]);
+                var configuration = (HttpConfiguration)app.Properties[WebApiAppBuilderExtensions.ConfigurationKey];
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    configuration.Formatters.JsonFormatter.SerializerSettings.Converters.Add(new CertificateRawDataConverter());
+                }
+
+                _server = new HttpServer(configuration);
                 _invoker = new HttpMessageInvoker(_server, false);
                 _listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
                 _listener.Start();
