@@ -96,7 +96,8 @@ namespace ClientCardConnector.Tests
 
         /// <summary>
         /// Pkcs11Adapter expands %VAR% and keeps the backslashes: each variable points at one folder,
-        /// where a link named as the rest of the path leads to SoftHSM2.
+        /// where a copy of SoftHSM2 is named as the rest of the path. Copies, not links, so that each
+        /// card's library is loaded on its own, as distinct libraries are on Windows.
         /// </summary>
         private static void LinkLibraries(string folder)
         {
@@ -104,7 +105,7 @@ namespace ClientCardConnector.Tests
             {
                 var match = Regex.Match(card.Pkcs11FileName, "^%(.+?)%(.*)$");
                 Environment.SetEnvironmentVariable(match.Groups[1].Value, folder);
-                Run("ln", $"-sf {SoftHsmLibrary} \"{folder}{match.Groups[2].Value}\"");
+                File.Copy(SoftHsmLibrary, folder + match.Groups[2].Value, true);
             }
         }
 

@@ -16,17 +16,21 @@ namespace ClientCardConnector.Tests
     /// <summary>
     /// Starts the HTTP service as App.InitializeWebHost does, at the BaseAddress of the 003 exe's config.
     /// </summary>
-    public sealed class HostFixture : IDisposable
+    public class HostFixture : IDisposable
     {
         public const string AllowedOrigin = "http://store.example";
 
         private readonly IDisposable _host;
 
-        public HostFixture()
+        public HostFixture() : this(baseAddress => Microsoft.Owin.Hosting.WebApp.Start<ClientCardConnectorWebHostStartup>(baseAddress))
+        {
+        }
+
+        protected HostFixture(Func<string, IDisposable> start)
         {
             var exe = typeof(ClientCardConnectorWebHostStartup).Assembly.Location;
             BaseAddress = ConfigurationManager.OpenExeConfiguration(exe).AppSettings.Settings["BaseAddress"].Value;
-            _host = Microsoft.Owin.Hosting.WebApp.Start<ClientCardConnectorWebHostStartup>(BaseAddress);
+            _host = start(BaseAddress);
             Client = new HttpClient { BaseAddress = new Uri(BaseAddress) };
         }
 

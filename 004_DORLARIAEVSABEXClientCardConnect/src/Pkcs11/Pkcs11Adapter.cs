@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -22,6 +23,13 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11
 
         private readonly Net.Pkcs11Interop.HighLevelAPI.Pkcs11 _pkcs11;
 
+        /// <summary>
+        /// One session stays open on each listed slot while the adapter lives: PKCS#11 keeps an
+        /// object handle valid only while a session is open, and the middleware uses handles found
+        /// in one session in the next.
+        /// </summary>
+        private readonly ConcurrentDictionary<ulong, Session> _handleSessions = new ConcurrentDictionary<ulong, Session>();
+
         #endregion
 
         #region Constructors
@@ -39,6 +47,8 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11
 
         public void Dispose()
         {
+            foreach (Session session in _handleSessions.Values)
+                session.Dispose();
             _pkcs11.Dispose();
         }
 
@@ -46,7 +56,20 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11
 
         public List<Slot> GetSlotList(SlotsType slotsType)
         {
-            return _pkcs11.GetSlotList(slotsType);
+            List<Slot> slots = _pkcs11.GetSlotList(slotsType);
+            foreach (Slot slot in slots)
+            {
+                try
+                {
+                    _handleSessions.GetOrAdd(slot.SlotId, id => slot.OpenSession(SessionType.ReadOnly));
+                }
+                catch (Pkcs11Exception)
+                {
+                    // A token that takes no session (not initialised) holds no objects to keep.
+                }
+            }
+
+            return slots;
         }
 
         #region Private static methods
