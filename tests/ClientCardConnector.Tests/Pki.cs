@@ -33,9 +33,10 @@ namespace ClientCardConnector.Tests
             var certificate = new X509Certificate2(Issue("CN=Request Signer", key.Public, new BigInteger(RequestCertificateSerial, 16)));
             RequestKey = new RSACryptoServiceProvider();
             RequestKey.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)key.Private));
-            RemoveFromStore(StoreLocation.LocalMachine, RequestCertificateSerial);
-            WithStore(StoreLocation.LocalMachine, store => store.Add(certificate));
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => RemoveFromStore(StoreLocation.LocalMachine, RequestCertificateSerial);
+            // JWTHelper opens LocalMachine\My by name; Mono's store folders are named as opened.
+            RemoveFromStore(new X509Store(StoreName.My, StoreLocation.LocalMachine), RequestCertificateSerial);
+            WithStore(new X509Store(StoreName.My, StoreLocation.LocalMachine), store => store.Add(certificate));
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => RemoveFromStore(new X509Store(StoreName.My, StoreLocation.LocalMachine), RequestCertificateSerial);
         }
 
         public static AsymmetricCipherKeyPair NewRsaKey()
@@ -49,7 +50,7 @@ namespace ClientCardConnector.Tests
         public static byte[] Issue(string subject, AsymmetricKeyParameter publicKey, BigInteger serial = null)
         {
             var generator = new X509V3CertificateGenerator();
-            generator.SetSerialNumber(serial ?? new BigInteger(64, Random).Add(BigInteger.One));
+            generator.SetSerialNumber(serial ?? new BigInteger(62, Random).Add(BigInteger.One));
             generator.SetIssuerDN(new X509Name("CN=Test CA"));
             generator.SetSubjectDN(new X509Name(subject));
             generator.SetNotBefore(DateTime.UtcNow.AddDays(-1));
@@ -64,21 +65,20 @@ namespace ClientCardConnector.Tests
             return JWT.Encode(JsonConvert.SerializeObject(request), RequestKey, JwsAlgorithm.RS256);
         }
 
-        public static void RemoveFromStore(StoreLocation location, string serial)
+        public static void RemoveFromStore(X509Store store, string serial)
         {
-            WithStore(location, store =>
+            WithStore(store, opened =>
             {
-                foreach (var certificate in store.Certificates.Cast<X509Certificate2>()
+                foreach (var certificate in opened.Certificates.Cast<X509Certificate2>()
                              .Where(c => c.SerialNumber.Equals(serial, StringComparison.OrdinalIgnoreCase)).ToList())
                 {
-                    store.Remove(certificate);
+                    opened.Remove(certificate);
                 }
             });
         }
 
-        private static void WithStore(StoreLocation location, Action<X509Store> action)
+        public static void WithStore(X509Store store, Action<X509Store> action)
         {
-            var store = new X509Store(StoreName.My, location);
             store.Open(OpenFlags.ReadWrite);
             action(store);
             store.Close();
