@@ -1,4 +1,8 @@
 using System;
+using DORLARIA.EVSABEX.ClientCardConnector.Common.Dto;
+using DORLARIA.EVSABEX.ClientCardConnector.Common.Helpers;
+using DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Attributes;
+using DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Helpers;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Enums;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Extensions;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Exceptions;
@@ -45,6 +49,36 @@ namespace ClientCardConnector.Tests
             Assert.IsType<NxpSpecificFunctionsProvider>(factory.Get(CardMiddlewareType.Nxp));
             Assert.IsType<SigManSpecificFunctionsProvider>(factory.Get(CardMiddlewareType.SigMan));
             Assert.Throws<ArgumentOutOfRangeException>(() => factory.Get(CardMiddlewareType.None));
+        }
+
+        [Fact]
+        public void RequestTokensMustBeSignedByTheRequestCertificate()
+        {
+            var request = new ClientCertificateInfoRequestDto { MiddlewareId = 2, CertificateSerialNumber = "0A" };
+
+            Assert.Equal("0A", JWTHelper.DecodeJWTToken<ClientCertificateInfoRequestDto>(Pki.Token(request)).CertificateSerialNumber);
+
+            var otherKey = new System.Security.Cryptography.RSACryptoServiceProvider(2048);
+            var forged = Jose.JWT.Encode(Newtonsoft.Json.JsonConvert.SerializeObject(request), otherKey, Jose.JwsAlgorithm.RS256);
+            Assert.Throws<Jose.IntegrityException>(() => JWTHelper.DecodeJWTToken<ClientCertificateInfoRequestDto>(forged));
+        }
+
+        private class Credentials
+        {
+            public string Login { get; set; }
+
+            [SensitiveData]
+            public string Pin { get; set; }
+        }
+
+        [Fact]
+        public void LogParametersLeaveOutSensitiveData()
+        {
+            var text = ReflectionHelper.GetLogProperties("reader", 2, null, new Credentials { Login = "jan", Pin = "1111" });
+
+            Assert.StartsWith("reader, 2, , ", text);
+            Assert.Contains("Login=jan", text);
+            Assert.DoesNotContain("1111", text);
         }
     }
 }

@@ -30,12 +30,21 @@ namespace ClientCardConnector.Tests
 
         public StoredCertificateFixture()
         {
-            Key = Pki.NewRsaKey();
+            // Mono gives a stored certificate no private key when one of the key's private values
+            // starts with a zero byte (seen for about one key in twenty): take a key without one.
+            RSAParameters parameters;
+            do
+            {
+                Key = Pki.NewRsaKey();
+                parameters = DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)Key.Private);
+            }
+            while (new[] { parameters.D, parameters.P, parameters.Q, parameters.DP, parameters.DQ, parameters.InverseQ }.Any(value => value[0] == 0));
+
             Certificate = new X509Certificate2(Pki.Issue("CN=Jan Kowalski", Key.Public));
             var tbs = X509CertificateStructure.GetInstance(Certificate.RawData).TbsCertificate.GetDerEncoded();
             var container = BitConverter.ToString(SHA256.Create().ComputeHash(tbs)).Replace("-", string.Empty);
             _storedKey = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container });
-            _storedKey.ImportParameters(DotNetUtilities.ToRSAParameters((RsaPrivateCrtKeyParameters)Key.Private));
+            _storedKey.ImportParameters(parameters);
             // Mono saves the key pair when persisting is switched on: after the import, or it saves a new key.
             _storedKey.PersistKeyInCsp = true;
 
