@@ -48,7 +48,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11
         public void Dispose()
         {
             foreach (Session session in _handleSessions.Values)
-                session.Dispose();
+                session?.Dispose();
             _pkcs11.Dispose();
         }
 
@@ -58,21 +58,28 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11
         {
             List<Slot> slots = _pkcs11.GetSlotList(slotsType);
             foreach (Slot slot in slots)
-            {
-                try
-                {
-                    _handleSessions.GetOrAdd(slot.SlotId, id => slot.OpenSession(SessionType.ReadOnly));
-                }
-                catch (Pkcs11Exception)
-                {
-                    // A token that takes no session (not initialised) holds no objects to keep.
-                }
-            }
+                _handleSessions.GetOrAdd(slot.SlotId, id => OpenHandleSession(slot));
 
             return slots;
         }
 
         #region Private static methods
+
+        /// <summary>
+        /// Null for a token that takes no session (not initialised): it holds no objects to keep,
+        /// and it is not tried again on every listing.
+        /// </summary>
+        private static Session OpenHandleSession(Slot slot)
+        {
+            try
+            {
+                return slot.OpenSession(SessionType.ReadOnly);
+            }
+            catch (Pkcs11Exception)
+            {
+                return null;
+            }
+        }
 
         /// <summary>
         /// Expands each %NAME% token from the process environment, for example
