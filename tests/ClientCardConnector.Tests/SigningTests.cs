@@ -8,6 +8,7 @@ using System.Xml;
 using Autofac;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Dto;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Enums;
+using DORLARIA.EVSABEX.ClientCardConnector.Common.Exceptions;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Helpers;
 using DORLARIA.EVSABEX.ClientCardConnector.Common.Interfaces;
 using DORLARIA.EVSABEX.UI.Desktop.ClientCardConnector.WebHost;
@@ -149,6 +150,7 @@ namespace ClientCardConnector.Tests
             }
 
             Assert.Throws<ArgumentException>(() => SigningUtility().SignXmlXades(null, _stored.Certificate.SerialNumber));
+            Assert.Throws<NoCertificateOnCardException>(() => SigningUtility().SignXmlXades("<Deklaracja/>", "0102"));
         }
 
         [Fact]
@@ -157,6 +159,7 @@ namespace ClientCardConnector.Tests
             var signature = SigningUtility().SignBase64WithVerification(DataToSign, _stored.Certificate.SerialNumber);
 
             Assert.True(_stored.PublicKey().VerifyData(Convert.FromBase64String(DataToSign), "SHA256", signature));
+            Assert.Throws<NoCertificateOnCardException>(() => SigningUtility().SignBase64WithVerification(DataToSign, "0102"));
         }
     }
 }

@@ -94,18 +94,18 @@ public class SigningUtility : ISigningUtility
     }
 
     /// <summary>
-    /// Returns a raw RSA signature over the decoded Base64 bytes rather than XML. A null
-    /// certificate from the lookup is passed straight on.
+    /// Returns a raw RSA signature over the decoded Base64 bytes rather than XML. A serial number
+    /// that matches no certificate throws NoCertificateOnCardException.
     /// </summary>
     public byte[] SignBase64WithVerification(string base64Text, string certificateSerialNumber)
     {
-        var certificate = GetCertificateFromUserOrMachineStore(certificateSerialNumber);
+        var certificate = GetCertificateFromUserOrMachineStore(certificateSerialNumber) ?? throw new NoCertificateOnCardException();
         return SignXmlWithCertificateForVerification(base64Text, certificate);
     }
 
     public string SignXmlXades(string xml, string certificateSerialNumber)
     {
-        var certificate = GetCertificateFromUserOrMachineStore(certificateSerialNumber);
+        var certificate = GetCertificateFromUserOrMachineStore(certificateSerialNumber) ?? throw new NoCertificateOnCardException();
         return XmlSigner.Sign(xml, certificate);
     }
 
