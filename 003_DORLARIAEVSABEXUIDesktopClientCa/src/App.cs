@@ -68,10 +68,11 @@ namespace DORLARIA.EVSABEX.UI.Desktop.ClientCardConnector
                 var baseAddress = ConfigurationManager.AppSettings.Get("BaseAddress");
                 _host = Microsoft.Owin.Hosting.WebApp.Start<ClientCardConnectorWebHostStartup>(baseAddress);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any start failure, for example the port already being taken by another running
-                // copy, is reported the same way.
+                // copy, is logged and reported to the user the same way.
+                _logger.Error(ex);
                 _applicationError = true;
                 System.Windows.MessageBox.Show(global::DORLARIA.EVSABEX.UI.Desktop.ClientCardConnector.Properties.Resources.ApplicationWorking, global::DORLARIA.EVSABEX.UI.Desktop.ClientCardConnector.Properties.Resources.Error);
             }

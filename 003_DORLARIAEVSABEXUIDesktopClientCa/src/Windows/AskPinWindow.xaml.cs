@@ -17,7 +17,18 @@ namespace DORLARIA.EVSABEX.UI.Desktop.ClientCardConnector.Windows
         
         public string Pin { get; private set; }
 
-        public bool IsOkEnabled { get; private set; }
+        /// <summary>
+        /// A dependency property, so the OK button's binding sees each change.
+        /// </summary>
+        public static readonly DependencyProperty IsOkEnabledProperty =
+            DependencyProperty.Register(nameof(IsOkEnabled), typeof(bool), typeof(AskPinWindow));
+
+        public bool IsOkEnabled
+        {
+            get => (bool)GetValue(IsOkEnabledProperty);
+            private set => SetValue(IsOkEnabledProperty, value);
+        }
+
         /// <summary>
         /// Accepts only a non-empty PIN; with an empty box the dialog stays open and Pin stays
         /// null.
