@@ -15,8 +15,9 @@ namespace ClientCardConnector.Tests
 {
     /// <summary>
     /// Two SoftHSM2 tokens as cards: an NXP card with an RSA key and its certificate, and a SigMan card
-    /// with an EC P-384 key and an RSA key. Each stand-in reader is named after its token's slot
-    /// description, and the PKCS#11 file names of SupportedCardListHelper lead to libsofthsm2.so.
+    /// with an EC P-384 key, an RSA key and another key's certificate. Each stand-in reader is named
+    /// after its token's slot description, and the PKCS#11 file names of SupportedCardListHelper lead
+    /// to libsofthsm2.so.
     /// </summary>
     public sealed class CardFixture : IDisposable
     {
@@ -59,7 +60,10 @@ namespace ClientCardConnector.Tests
                             SigManReader = slot.GetSlotInfo().SlotDescription;
                             SigManCardNumber = token.SerialNumber;
                             SigManEcKey = GenerateEc(session, factories, new byte[] { 0x53, 0x01 });
-                            SigManRsaKey = GenerateRsa(session, factories, new byte[] { 0x53, 0x02 });
+                            // Ids that are not UTF-8 text: as text both would read "\uFFFD\u0002".
+                            SigManRsaKey = GenerateRsa(session, factories, new byte[] { 0xFF, 0x02 });
+                            SigManOtherCertificate = Pki.Issue("CN=Piotr Nowak", Pki.NewRsaKey().Public);
+                            session.CreateObject(CertificateTemplate(factories, SigManOtherCertificate, new byte[] { 0xFE, 0x02 }));
                         }
                     }
                 }
@@ -76,6 +80,7 @@ namespace ClientCardConnector.Tests
         public string SigManCardNumber { get; }
         public ECPublicKeyParameters SigManEcKey { get; }
         public RsaKeyParameters SigManRsaKey { get; }
+        public byte[] SigManOtherCertificate { get; }
 
         /// <summary>Both cards in their readers.</summary>
         public void InsertCards()

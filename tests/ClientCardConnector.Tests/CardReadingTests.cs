@@ -77,6 +77,11 @@ namespace ClientCardConnector.Tests
 
             request.CardNumber = _cards.SigManCardNumber;
             _host.PostToken("getCertificateBySerialNumber", request).AssertFails(new WrongCardInReaderException().Message);
+
+            // A SigMan card put into the same reader is no longer the NXP card asked for.
+            Environment.SetEnvironmentVariable("WINSCARD_READERS", $"{_cards.NxpReader}={CardFixture.SigManAtr}");
+            request.CardNumber = _cards.NxpCardNumber;
+            _host.PostToken("getCertificateBySerialNumber", request).AssertFails(new WrongCardInReaderException().Message);
         }
 
         [Fact]

@@ -101,6 +101,9 @@ namespace ClientCardConnector.Tests
 
                 Assert.Equal(_cards.SigManCardNumber, (string)Find(4, certificate).Json()["cardNumber"]);
             }
+
+            // The certificate of another key, whose id differs only in bytes that are not text, stays.
+            Assert.Equal(_cards.SigManCardNumber, (string)Find(4, _cards.SigManOtherCertificate).Json()["cardNumber"]);
         }
 
         [Fact]

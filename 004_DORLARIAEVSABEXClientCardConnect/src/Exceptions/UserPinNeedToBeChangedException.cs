@@ -7,7 +7,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Exceptions
         /// <summary>
         /// Fixed resource message; no slot or card detail is carried.
         /// </summary>
-        public UserPinNeedToBeChangedException() : base(Resources.SlotNeedToBeChangedException)
+        public UserPinNeedToBeChangedException() : base(Resources.UserPinNeedToBeChangedException)
         {
         }
     }

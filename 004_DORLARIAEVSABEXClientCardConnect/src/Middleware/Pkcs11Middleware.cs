@@ -12,6 +12,7 @@ using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware.MiddlewareObjec
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Pkcs11;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.SupportedCardList;
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +45,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
         public string GetCardSerialNumber(string readerName)
         {
             // Only the first slot whose description contains the reader name is used; if no slot
-            // matches, First throws.
+            // matches, GetPkcs11Slots throws CardNoConnectedException.
             return GetPkcs11Slots(readerName).First().GetTokenInfo().SerialNumber;
         }
 
@@ -318,7 +319,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
 
         /// <summary>
         /// Returns the first certificate whose CKA_ID equals the key's CKA_ID, or null; IDs are
-        /// compared as decoded strings rather than raw bytes.
+        /// compared byte for byte.
         /// </summary>
         private ObjectHandle GetCertificate(ulong slotId, MiddlewareKey key)
         {
@@ -335,7 +336,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                         CKA.CKA_ID
                     });
 
-                string ocaCertBytes = ocaCert[CKA.CKA_ID].GetValueAsString();
+                byte[] ocaCertBytes = ocaCert[CKA.CKA_ID].GetValueAsByteArray();
 
                 foreach (ObjectHandle objectHandle in list)
                 {
@@ -344,12 +345,10 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                         CKA.CKA_ID
                     })[CKA.CKA_ID];
 
-                    // GetValueAsString is called before the null check below, so a certificate
-                    // without a CKA_ID attribute throws here.
-                    var areEqualBytes = areEqual.GetValueAsString();
+                    var areEqualBytes = areEqual?.GetValueAsByteArray();
                     
                     if (areEqual != null &&
-                        areEqualBytes == ocaCertBytes)
+                        StructuralComparisons.StructuralEqualityComparer.Equals(areEqualBytes, ocaCertBytes))
                     {
                         return objectHandle;
                     }
@@ -375,9 +374,8 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
             }
 
             List<Slot> slots = allSlots.Where((Slot s) => s.GetSlotInfo().SlotDescription.Contains(readerName)).ToList();
-            // The exception is raised only when no slot with a token exists at all; slots present
-            // but not matching the reader give an empty list.
-            if (!allSlots.Any())
+            // The exception is raised when no slot with a token matches the reader.
+            if (!slots.Any())
             {
                 throw new CardNoConnectedException();
             }

@@ -23,9 +23,13 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
 
         public IPkcs11Middleware Get(SupportedCard card)
         {
-            // GetOrAdd may call the adapter factory more than once under contention, but only one
-            // adapter is stored per path.
-            var pkcs11 = _adapters.GetOrAdd(card.FullPath, _pkcs11AdapterFactory.Get);
+            // The lock keeps concurrent calls from creating a second adapter for the same path,
+            // which GetOrAdd alone would drop without disposing it.
+            IPkcs11Adapter pkcs11;
+            lock (_adapters)
+            {
+                pkcs11 = _adapters.GetOrAdd(card.FullPath, _pkcs11AdapterFactory.Get);
+            }
             var vendorSpecificFunctionsProvider = _vendorSpecificFunctionProviderFactory.Get(card.MiddlewareType);
             // A new middleware is built on each call; only the adapter is shared.
             return new Pkcs11Middleware(pkcs11, vendorSpecificFunctionsProvider);

@@ -41,6 +41,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                 // empty, so the result is an empty list.
                 if (e.ApiResult == SCardReturnCode.NoReadersAvailable || e.ApiResult == SCardReturnCode.UnresponsiveCard)
                 {
+                    ReleaseContext(scardContextHandle);
                     throw new Exceptions.CardUnresponsiveOrNoReadersAvailableException();
                 }
             }
@@ -59,14 +60,15 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
                 }
                 catch (WinScardException e)
                 {
-                    // A card pulled out during the scan is skipped; any other error is rethrown,
-                    // and then the context is not released.
+                    // A card pulled out during the scan is skipped; any other error is rethrown
+                    // after the context is released.
                     if (e.ApiResult == SCardReturnCode.RemovedCard)
                     {
                         //ok - ignore card if removed
                     }
                     else
                     {
+                        ReleaseContext(scardContextHandle);
                         throw;
                     }
                 }
@@ -78,9 +80,14 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Middleware
         public string GetCardAtr(string readerName)
         {
             IntPtr scardContextHandle = EstablishContext();
-            string currentReaderAtr = GetCardAtrFromContext(scardContextHandle, readerName);
-            ReleaseContext(scardContextHandle);
-            return currentReaderAtr;
+            try
+            {
+                return GetCardAtrFromContext(scardContextHandle, readerName);
+            }
+            finally
+            {
+                ReleaseContext(scardContextHandle);
+            }
         }
 
         /// <summary>

@@ -132,6 +132,15 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to User PIN needs to be changed..
+        /// </summary>
+        public static string UserPinNeedToBeChangedException {
+            get {
+                return ResourceManager.GetString("UserPinNeedToBeChangedException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to WinSCard Exception..
         /// </summary>
         public static string WinScardException {

@@ -33,8 +33,8 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Utils
         private readonly ISupportedCardList _supportedCardList;
         private readonly IPinProvider _pinProvider;
         /// <summary>
-        /// Reader objects are cached by reader name for the lifetime of this instance, so a card
-        /// swapped in the same reader keeps the first card's supported-card entry.
+        /// Reader objects are cached by reader name for the lifetime of this instance, each while
+        /// its reader holds a card of the same supported-card entry.
         /// </summary>
         private readonly ConcurrentDictionary<string, MiddlewareReader> _middlewareReaderCache =
             new ConcurrentDictionary<string, MiddlewareReader>();
@@ -138,9 +138,11 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.Utils
 
         private MiddlewareReader GetMiddlewareReader(string readerName)
         {
-            // GetOrAdd may run the factory more than once under concurrent calls for the same
-            // name, but only one result is stored.
-            return _middlewareReaderCache.GetOrAdd(readerName, GetMiddlewareReaderNoCache);
+            // The card's ATR is read on each call; a card of another supported type swapped into
+            // the reader replaces the cached reader, so its own entry and library are used.
+            MiddlewareReader current = GetMiddlewareReaderNoCache(readerName);
+            return _middlewareReaderCache.AddOrUpdate(readerName, current,
+                (name, cached) => cached.SupportedCard == current.SupportedCard ? cached : current);
         }
 
         private MiddlewareReader GetMiddlewareReaderNoCache(string readerName)

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 
 
 namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.WinSCard
@@ -44,7 +45,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.WinSCard
         public static extern uint SCardStatus
         (
             [In] IntPtr hCard,
-            [Out] String szReaderName,
+            [Out] StringBuilder szReaderName,
             [In, Out] ref uint pcchReaderLen,
             out uint pdwState,
             out uint pdwProtocol,

@@ -1,6 +1,7 @@
 #region
 
 using System;
+using System.Text;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.Exceptions;
 using DORLARIA.EVSABEX.ClientCardConnector.Middleware.InternalInterfaces;
 
@@ -93,7 +94,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Middleware.WinSCard
         {
             SCardReturnCode returnValue = ReturnCode(WinSCard.SCardStatus(
                 hCard,
-                szReaderName,
+                new StringBuilder(szReaderName, (int) pcchReaderLen),
                 ref pcchReaderLen,
                 out pdwState,
                 out pdwProtocol,
