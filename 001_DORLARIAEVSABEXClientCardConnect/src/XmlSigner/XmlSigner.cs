@@ -9,10 +9,12 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner
 {
     /// <summary>
     /// Entry point that turns XML text into an enveloped XAdES signed document. It keeps shared
-    /// static state in XadEsSigner, so concurrent calls can interfere with each other.
+    /// static state in XadEsSigner, so calls are signed one at a time.
     /// </summary>
     public static class XmlSigner
     {
+        private static readonly object SignLock = new object();
+
         public static string Sign(string xmlDocToSign, X509Certificate2 certificate)
         {
             if (xmlDocToSign == null)
@@ -21,10 +23,9 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner
             }
 
 
-            // The cast throws InvalidCastException when the key is not an
-            // RSACryptoServiceProvider. The null check only catches certificates that carry no
-            // private key.
-            if ((RSACryptoServiceProvider)certificate.PrivateKey == null)
+            // Any RSA key is taken, CryptoAPI or CNG. The null check catches certificates that
+            // carry no RSA private key.
+            if (certificate.GetRSAPrivateKey() == null)
             {
                 throw new CryptographicException("keyProvider is null" +
                                                  Marshal.GetLastWin32Error());
@@ -34,15 +35,18 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner
 
             // These three calls must stay in this order. Initializing replaces the properties
             // object, so anything set before it would be lost.
-            XadEsSigner.SubjectName = true;
-            XadEsSigner.InitializeQualifyingProperties();
-            XadEsSigner.AddSignaturePolicyIdentifier(new Xades.Elements.SignaturePolicyIdentifier { SignaturePolicyImplied = true });
+            lock (SignLock)
+            {
+                XadEsSigner.SubjectName = true;
+                XadEsSigner.InitializeQualifyingProperties();
+                XadEsSigner.AddSignaturePolicyIdentifier(new Xades.Elements.SignaturePolicyIdentifier { SignaturePolicyImplied = true });
 
 
 
-            var x = XadEsSigner.SignXmlFileEnveloped(xmlDocument, certificate, string.Empty);
+                var x = XadEsSigner.SignXmlFileEnveloped(xmlDocument, certificate, string.Empty);
 
-            return x.InnerXml;
+                return x.InnerXml;
+            }
         }
 
         private static XmlDocument GetXmlDocument(string xmlDocToSign)

@@ -180,13 +180,13 @@ public class SigningUtility : ISigningUtility
     private static byte[] SignXmlWithCertificateForVerification(string xml,
         X509Certificate2 certificate)
     {
-        var privateKey = (RSACryptoServiceProvider)certificate.PrivateKey;
+        var privateKey = certificate.GetRSAPrivateKey();
 
         var dataBytes = Convert.FromBase64String(xml);
 
-        // Uses PKCS#1 v1.5 padding with SHA-256, identified by its OID.
+        // Uses PKCS#1 v1.5 padding with SHA-256.
         var certificateSignData =
-            privateKey.SignData(dataBytes, CryptoConfig.MapNameToOID(nameof(SHA256)));
+            privateKey.SignData(dataBytes, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
         return certificateSignData;
     }
 

@@ -144,11 +144,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Enums
         /// </summary>
         [EventType(name: "Niepowodzenie operacji osadzania certyfikatu", status: ResultStatusType.Fail, priority: LogPriorityType.Medium, type: UserType.System)] InspectorUploadCertificateFail = 54,
 
-        /// <summary>
-        /// The description speaks of receiving a certification request, while the member name and
-        /// the matching failure speak of receiving a certificate from EJBCA.
-        /// </summary>
-        [EventType(name: "Odebranie żądania certyfikacyjnego", status: ResultStatusType.Success, priority: LogPriorityType.Medium, type: UserType.System)] SuccessReceivingCertificateFromEJBCA = 55,
+        [EventType(name: "Odebranie certyfikatu z EJBCA", status: ResultStatusType.Success, priority: LogPriorityType.Medium, type: UserType.System)] SuccessReceivingCertificateFromEJBCA = 55,
 
         [EventType(name: "Niepowodzenie operacji odbioru certyfikatu z EJBCA", status: ResultStatusType.Fail, priority: LogPriorityType.Medium, type: UserType.System)] FailReceivingCertificateFromEJBCA = 56,
 
@@ -158,11 +154,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.Logger.Enums
 
         [EventType(name: "Niepowodzenie operacji przekierowania do zewnętrznego systemu płatności", status: ResultStatusType.Fail, priority: LogPriorityType.High, type: UserType.System)] FailRedirectToPaymentSystem = 59,
 
-        /// <summary>
-        /// This reuses the description of SuccessAccessPermission (58). Only the member name and
-        /// value mark it as a payment redirect.
-        /// </summary>
-        [EventType(name: "Powodzenie próby dostępu do zasobu", status: ResultStatusType.Success, priority: LogPriorityType.High, type: UserType.System)] SuccessRedirectToPaymentSystem = 60,
+        [EventType(name: "Przekierowanie do zewnętrznego systemu płatności", status: ResultStatusType.Success, priority: LogPriorityType.High, type: UserType.System)] SuccessRedirectToPaymentSystem = 60,
 
         /// <summary>
         /// This is a success entry with no matching failure member.

@@ -96,7 +96,7 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner.Xades
             // Now sign the root of the new doc
             SignedXml signedXml = new SignedXml(signedXmlDoc)
             {
-                SigningKey = (RSACryptoServiceProvider)x509.PrivateKey
+                SigningKey = x509.GetRSAPrivateKey()
             };
 
             // Add the canonicalization method
@@ -164,8 +164,8 @@ namespace DORLARIA.EVSABEX.ClientCardConnector.Common.XmlSigner.Xades
 
             KeyInfo keyInfo = new KeyInfo();
 
-            // The cast assumes an RSA public key.
-            keyInfo.AddClause(new RSAKeyValue((RSACryptoServiceProvider)x509.PublicKey.Key));
+            // Assumes an RSA public key.
+            keyInfo.AddClause(new RSAKeyValue(x509.GetRSAPublicKey()));
 
             KeyInfoX509Data keyInfoData = new KeyInfoX509Data(x509);
 
